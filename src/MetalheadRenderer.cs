@@ -1,0 +1,35 @@
+using UnityEngine;
+
+[System.Serializable]
+public class MetalheadRenderer : MonoBehaviour {
+
+	public	Sprite[]	heads;
+	public	Sprite[]	body;
+	public	Sprite[]	armL;
+	public	Sprite[]	armR;
+	public	Sprite[]	foot;
+	public	bool		castShadow = true;
+	public	bool		recieveShadow = true;
+
+	void Start () {
+		// The integer overload excludes the upper bound, so the index stays in 0..Length-1; an
+		// empty array throws here.
+		transform.Find("Body/Head").GetComponent<SpriteRenderer>().sprite = heads[Mathf.RoundToInt(Random.RandomRange(0, heads.Length))];
+		transform.Find("Body").GetComponent<SpriteRenderer>().sprite = body[Mathf.RoundToInt(Random.RandomRange(0, body.Length))];
+		transform.Find("Foot").GetComponent<SpriteRenderer>().sprite = foot[Mathf.RoundToInt(Random.RandomRange(0, foot.Length))];
+		transform.Find("Body/Arms/Arm_left").GetComponent<SpriteRenderer>().sprite = armL[Mathf.RoundToInt(Random.RandomRange(0, armL.Length))];
+		transform.Find("Body/Arms/Arm_right").GetComponent<SpriteRenderer>().sprite = armR[Mathf.RoundToInt(Random.RandomRange(0, armR.Length))];
+		// Runs after the sprites are assigned, so the shadow settings reach every child renderer,
+		// including those just set.
+		Renderer[]	tmp = gameObject.GetComponentsInChildren<Renderer>();
+		foreach (Renderer child in tmp) {
+			child.receiveShadows = recieveShadow;
+			child.shadowCastingMode = castShadow ? UnityEngine.Rendering.ShadowCastingMode.On : UnityEngine.Rendering.ShadowCastingMode.Off;
+		}
+	}
+
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}
