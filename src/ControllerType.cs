@@ -1,0 +1,7 @@
+/// <summary>
+/// Input device that drives a Player.
+/// </summary>
+public enum ControllerType
+{
+	Keyboard
+}
