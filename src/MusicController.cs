@@ -129,11 +129,11 @@ public class MusicController : MonoBehaviour
 	{
 		if (musicName != string.Empty)
 		{
-			nextMusicName = musicName;
 			Transform t = transform.Find(musicName);
 			playing = true;
 			if (t)
 			{
+				nextMusicName = musicName;
 				nextMusicDesc = t.gameObject.GetComponent<MusicDesc>();
 				OnClipEnds();
 			}
