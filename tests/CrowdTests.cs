@@ -105,8 +105,13 @@ public class CrowdTests : EngineTest
         Assert.Equal(5, new Vector2(near.transform.position.x, near.transform.position.z).magnitude, 0);
         Assert.Equal(new Vector3(30, 1, 0).ToString(), far.transform.position.ToString());
 
-        Engine.Run(7.1f);
+        // A second circle takes no one who is busy: the runner stops when the first one ends.
+        Hold("a", 0.1f);
+        Engine.Run(7);
         Assert.False(near.Busy);
         Assert.False(near.transform.Find("CloudSystem").GetComponent<ParticleSystem>().isPlaying);
+        Vector3 stopped = near.transform.position;
+        Engine.Run(0.3f);
+        Assert.Equal(stopped.ToString(), near.transform.position.ToString());
     }
 }
