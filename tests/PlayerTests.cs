@@ -40,7 +40,7 @@ public class PlayerTests : EngineTest
         Hold("z", 0.1f);
         Vector3 rest = camera.localPosition;
 
-        string hit = Output(() => player.GetComponent<PlayerController>().SendMessage("OnCollisionEnter", new Collision(crowd, new Vector3(8, 0, 0))));
+        string hit = Output(() => playerController.SendMessage("OnCollisionEnter", new Collision(crowd, new Vector3(8, 0, 0))));
         Assert.Equal(92, playerController.GetBeerQuantity());
         Assert.Equal(96, playerController.GetHealthQuantity());
         Assert.Matches(@"audio: SoundManager \[playerHit\] plays Hit\d\n", hit);
@@ -53,7 +53,7 @@ public class PlayerTests : EngineTest
         Assert.Equal(rest.ToString(), camera.localPosition.ToString());
 
         // Losing the last of the beer shows the message for 3 s.
-        player.GetComponent<PlayerController>().SendMessage("OnCollisionEnter", new Collision(crowd, new Vector3(0, 0, 92)));
+        playerController.SendMessage("OnCollisionEnter", new Collision(crowd, new Vector3(0, 0, 92)));
         Assert.Equal(0, playerController.GetBeerQuantity());
         Assert.Equal(50, playerController.GetHealthQuantity());
         Assert.Equal("I droped the beer! :'(", message.text);
@@ -69,7 +69,7 @@ public class PlayerTests : EngineTest
         Assert.Contains("[fillBeer] plays BeerRefill", refill);
 
         // The floor is no hit.
-        player.GetComponent<PlayerController>().SendMessage("OnCollisionEnter", new Collision(new GameObject("Floor") { tag = "Floor" }, new Vector3(8, 0, 0)));
+        playerController.SendMessage("OnCollisionEnter", new Collision(new GameObject("Floor") { tag = "Floor" }, new Vector3(8, 0, 0)));
         Assert.Equal(100, playerController.GetBeerQuantity());
     }
 
@@ -81,7 +81,7 @@ public class PlayerTests : EngineTest
         Engine.Frame();
         Assert.Equal("idle front", animator.state);
 
-        player.GetComponent<PlayerController>().SendMessage("OnCollisionEnter", new Collision(new GameObject("Metalhead"), new Vector3(4, 0, 0)));
+        player.transform.SendMessage("OnCollisionEnter", new Collision(new GameObject("Metalhead"), new Vector3(4, 0, 0)));
         Hold("s", 0.3f);
         Assert.Equal("idle front", animator.state);
         Assert.Equal(new Vector3(1.2f, 1, 11).ToString(), player.transform.position.ToString());
@@ -97,7 +97,7 @@ public class PlayerTests : EngineTest
         Engine.Run(1);
         GameObject trigger = Make("Difficulty", null, null, typeof(Difficulty), typeof(BoxCollider));
         Engine.Set(trigger.GetComponent<Difficulty>(), "multiplier", 2f);
-        player.GetComponent<PlayerController>().SendMessage("OnTriggerEnter", trigger.GetComponent<BoxCollider>());
+        playerController.SendMessage("OnTriggerEnter", trigger.GetComponent<BoxCollider>());
         Engine.Run(1);
         playerController.BringBeer();
         Assert.Equal(0, playerController.GetBeerQuantity());
@@ -105,8 +105,8 @@ public class PlayerTests : EngineTest
         var crowd = new GameObject("Metalhead");
         string output = Output(() =>
         {
-            player.GetComponent<PlayerController>().SendMessage("OnCollisionEnter", new Collision(crowd, new Vector3(200, 0, 0)));
-            player.GetComponent<PlayerController>().SendMessage("OnCollisionEnter", new Collision(crowd, new Vector3(200, 0, 0)));
+            playerController.SendMessage("OnCollisionEnter", new Collision(crowd, new Vector3(200, 0, 0)));
+            playerController.SendMessage("OnCollisionEnter", new Collision(crowd, new Vector3(200, 0, 0)));
             Engine.Run(1);
         });
         // 50 fixed steps x 0.01 x 2, then 1 x 100 beer.
