@@ -49,6 +49,13 @@ public class LoadingSceneManager : Singleton<LoadingSceneManager>
         SceneManager.activeSceneChanged += OnActiveSceneChanged;
     }
 
+    private void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+        SceneManager.sceneUnloaded -= OnSceneUnloaded;
+        SceneManager.activeSceneChanged -= OnActiveSceneChanged;
+    }
+
 
 
 

@@ -158,6 +158,7 @@ public class MenuItem : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
                 magnifying = false;
             }
 
+            StopCoroutine("Unmagnify");
             StartCoroutine("Unmagnify");
         }
     }
@@ -177,6 +178,7 @@ public class MenuItem : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
             StopCoroutine("Magnify");
             magnifying = false;
         }
+        StopCoroutine("Unmagnify");
         StartCoroutine("Unmagnify");
     }
 

@@ -47,7 +47,7 @@ public class MetalheadController : MonoBehaviour
 		behaviors.Add(Behavior.Neutral, new MusicController.BehaveAction(NeutralBehavior));
 		behaviors.Add(Behavior.Pogo, new MusicController.BehaveAction(PogoBehaviour));
 		SetBehavior(startingBehavior);
-		int randomInt = Mathf.RoundToInt(Random.Range(0, 1));
+		int randomInt = Mathf.RoundToInt(Random.Range(0, 2));
 		if (randomInt == 0) {
 			neverBounce = false;
 		} else {
@@ -66,6 +66,13 @@ public class MetalheadController : MonoBehaviour
 		MusicController.OnBounce += OnBounce;
 		finalBounceForce = baseBounceForce + Random.Range(0, bounceRandomness);
 		finalPogoForce = pogoForce + Random.Range(0, pogoRandomness);
+	}
+
+	// --------------------------------------
+	void OnDestroy ()
+	{
+		MusicController.OnBounce -= OnBounce;
+		MusicController.OnBehave -= behaviorAction;
 	}
 
 	// --------------------------------------
@@ -107,7 +114,7 @@ public class MetalheadController : MonoBehaviour
 		behaviorAction = behaviors[behavior];
 		switch (behavior) {
 		case Behavior.Neutral:
-			int randInt = Mathf.RoundToInt(Random.Range(0, 1));
+			int randInt = Mathf.RoundToInt(Random.Range(0, 2));
 			if (randInt == 0)
 			{
 				isBouncing = false;

@@ -31,8 +31,8 @@ public class MetalheadSpawner : MonoBehaviour {
 			metaL.GetComponent<MetalheadController>().SetGroundArea(GetComponent<BoxCollider>());
 			metaL.transform.parent = parent;
 			//set pogo/idle randomly
-			int randomIntPogo = Mathf.RoundToInt(UnityEngine.Random.Range(0.0f, 1.0f));
-			if (randomIntPogo < pogoRatio)
+			float randomPogo = UnityEngine.Random.Range(0.0f, 1.0f);
+			if (randomPogo < pogoRatio)
 			{
 				metaL.GetComponent<MetalheadController>().SetBehavior(MetalheadController.Behavior.Pogo);
 			}

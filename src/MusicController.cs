@@ -130,11 +130,13 @@ public class MusicController : MonoBehaviour
 		if (musicName != string.Empty)
 		{
 			Transform t = transform.Find(musicName);
-			playing = true;
 			if (t)
 			{
+				playing = true;
 				nextMusicName = musicName;
 				nextMusicDesc = t.gameObject.GetComponent<MusicDesc>();
+				// The check runs now, in place of the one already scheduled.
+				CancelInvoke("OnClipEnds");
 				OnClipEnds();
 			}
 		}

@@ -7,6 +7,6 @@ public class OrientationController : MonoBehaviour {
 	void Start () {
 	}
 	void Update () {
-		transform.rotation = Quaternion.Euler(Camera.main.transform.rotation.x, transform.rotation.y, transform.rotation.y);
+		transform.rotation = Quaternion.Euler(Camera.main.transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z);
 	}
 }

@@ -84,7 +84,10 @@ public class PlayerController : MonoBehaviour
 	{
 		// Adds points every fixed step, scaled by the multiplier from the last Difficulty trigger
 		// entered; the multiplier is 0 until then.
-		gameController.AddPoints(0.01f, currentMultiplier);
+		if (gameController != null)
+		{
+			gameController.AddPoints(0.01f, currentMultiplier);
+		}
 	}
 
 	// --------------------------------------
@@ -174,7 +177,10 @@ public class PlayerController : MonoBehaviour
 	public void	BringBeer()
 	{
 		// The delivery score is scaled by the beer left, and the glass is then empty.
-		gameController.AddPoints(1.0f, beerQuantity);
+		if (gameController != null)
+		{
+			gameController.AddPoints(1.0f, beerQuantity);
+		}
 		firstTimeLostBeer = false;
 		beerQuantity = 0;
 	}

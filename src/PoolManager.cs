@@ -75,6 +75,7 @@ public class PoolManager : MonoBehaviour
             {
                 // Throws before the pool is registered, so the next call for this prefab tries
                 // again.
+                Destroy(poolObject);
                 throw new UnityException("Using the pool manager with a prefab lacking a ItemPool component : " + prefab);
             }
 

@@ -81,7 +81,10 @@ public class PoolingController : MonoBehaviour
         {
             for (int i = 0; i < allItems.Length; i++)
             {
-                DestroyImmediate(allItems[i].gameObject);
+                if (allItems[i])
+                {
+                    DestroyImmediate(allItems[i].gameObject);
+                }
             }
             allItems = null;
         }

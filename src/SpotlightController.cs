@@ -64,6 +64,14 @@ public class SpotlightController : MonoBehaviour
 	}
 
 	// --------------------------------------
+	void OnDestroy()
+	{
+		MusicController.OnLightBlink -= OnBlink;
+		MusicController.OnLightMove -= OnMove;
+		MusicController.OnMusicChanged -= OnMusicChanged;
+	}
+
+	// --------------------------------------
 	void FixedUpdate()
 	{
 		if (!isStatic)
@@ -101,7 +109,7 @@ public class SpotlightController : MonoBehaviour
 		angleA = Random.Range(angleZMin, angleZMax);
 		angleB = Random.Range(angleXMin, angleXMax);
 		angleC = Random.Range(angleXMin, angleXMax);
-		rMultiplyer = Random.Range(0, 1) > 0 ? -1 : 1;
+		rMultiplyer = Random.Range(0, 2) > 0 ? -1 : 1;
 		// Both positions share the Z tilt with opposite signs, so the light swings symmetrically.
 		rotationA = Quaternion.Euler(angleB, 0, angleA * rMultiplyer) * initialRotation;
 		rotationB = Quaternion.Euler(angleC, 0, -angleA * rMultiplyer) * initialRotation;
@@ -168,7 +176,8 @@ public class SpotlightController : MonoBehaviour
 		}
 		RandomizeAngles();
 		colorElapsedTime = 0.0f;
-		// Fades towards the new track's colour from the current one.
+		// Fades towards the new track's colour from the one shown now.
+		currentColor = myLight.color;
 		newColor = musicController.GetCurrentMusicDesc().GetLightColor();
 	}
 }

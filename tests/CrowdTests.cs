@@ -11,6 +11,7 @@ public class CrowdTests : EngineTest
     // The Concert with its music running, a spawner with a metalhead prefab and a circle of death test.
     public CrowdTests()
     {
+        Random.InitState(3);
         LoadConcert();
         GameObject prefab = Engine.Prefab("Metalhead");
         Make("CloudSystem", prefab, null, typeof(ParticleSystem), typeof(CloudSystemController));
@@ -56,11 +57,12 @@ public class CrowdTests : EngineTest
         Assert.Equal("Blank", head.sprite.name);
         Assert.Equal(ShadowCastingMode.Off, head.shadowCastingMode);
 
-        // The first beat (0.5 s) steps each one aside and starts a hop.
-        MetalheadController one = Metalheads[0];
-        Vector3 start = one.transform.position;
+        // The first beat (0.5 s) steps each one aside and starts a hop, but for those that never bounce.
+        Vector3[] starts = Metalheads.Select(metalhead => metalhead.transform.position).ToArray();
         Engine.Run(0.6f);
-        Assert.True(one.transform.position.y > 1);
+        int hopper = System.Array.FindIndex(Metalheads, metalhead => metalhead.transform.position.y > 1);
+        MetalheadController one = Metalheads[hopper];
+        Vector3 start = starts[hopper];
         Engine.Run(1);
         Vector3 stepped = one.transform.position;
         Assert.Equal(1, stepped.y);
@@ -72,6 +74,25 @@ public class CrowdTests : EngineTest
         Land(one);
         Engine.Run(0.6f);
         Assert.True(one.transform.position.y > 1);
+
+        // A metalhead that is destroyed leaves the music's events.
+        Object.Destroy(one.gameObject);
+        Engine.Frame();
+        Assert.DoesNotContain(one, Listeners("OnBounce").Concat(Listeners("OnBehave")));
+    }
+
+    [Fact]
+    public void ThePogoRatioSetsTheShareOfPogoAndSomeOfEachKindNeverHop()
+    {
+        spawner.quantity = 39;
+        spawner.Spawn(crowd, 0.1f);
+        Assert.InRange(Metalheads.Count(metalhead => metalhead.GetBehavior() == MetalheadController.Behavior.Pogo), 1, 10);
+
+        Engine.Run(0.6f);
+        ILookup<bool, MetalheadController.Behavior> hopped = Metalheads.ToLookup(metalhead => metalhead.transform.position.y > 1, metalhead => metalhead.GetBehavior());
+        Assert.Contains(MetalheadController.Behavior.Neutral, hopped[true]);
+        Assert.Contains(MetalheadController.Behavior.Neutral, hopped[false]);
+        Assert.Contains(MetalheadController.Behavior.Pogo, hopped[false]);
     }
 
     [Fact]
@@ -103,7 +124,7 @@ public class CrowdTests : EngineTest
         Assert.True(near.transform.Find("CloudSystem").GetComponent<ParticleSystem>().isPlaying);
         Assert.True(near.transform.position.z > 1);
         Assert.Equal(5, new Vector2(near.transform.position.x, near.transform.position.z).magnitude, 0);
-        Assert.Equal(new Vector3(30, 1, 0).ToString(), far.transform.position.ToString());
+        Assert.Equal((30f, 0f), (far.transform.position.x, far.transform.position.z));
 
         // A second circle takes no one who is busy: the runner stops when the first one ends.
         Hold("a", 0.1f);

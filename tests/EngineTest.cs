@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -22,6 +23,11 @@ public abstract class EngineTest
             if (typeof(Delegate).IsAssignableFrom(field.FieldType)) field.SetValue(null, null);
         }
     }
+
+    // The scripts whose handlers one of MusicController's static events holds.
+    protected static object[] Listeners(string musicEvent) =>
+        (typeof(MusicController).GetField(musicEvent, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null) as Delegate)
+            ?.GetInvocationList().Select(handler => handler.Target).ToArray() ?? new object[0];
 
     protected static void Load(string name, Action build)
     {

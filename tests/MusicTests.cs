@@ -36,10 +36,14 @@ public class MusicTests : EngineTest
         Engine.Run(0.4f);
         Assert.Equal("Pogo", Channel("music").clip.name);
 
+        // A forced track keeps one check every 8 s.
+        int checks = 0;
+        MusicController.OnMusicChanged += () => checks++;
         music.ForceMusic("Outro");
         Assert.Equal("Outro", Channel("music").clip.name);
         music.ForceMusic("Nope");
         Assert.DoesNotContain("plays", Output(() => Engine.Run(8.2f)));
+        Assert.Equal(2, checks);
     }
 
     private static SoundManager LoadSounds()

@@ -126,6 +126,19 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
+    public void WithoutAGameControllerThePlayerOnlyWarns()
+    {
+        PlayerController playerController = LoadConcert().GetComponent<PlayerController>();
+        Object.DestroyImmediate(GameObject.Find("GameController"));
+
+        string output = Output(() => Engine.Run(0.1f));
+        Assert.Contains("Warning: No game controller!", output);
+        Assert.DoesNotContain("Error", output);
+        playerController.BringBeer();
+        Assert.Equal(0, playerController.GetBeerQuantity());
+    }
+
+    [Fact]
     public void CameraShakeTestShakesTheCameraWithItsValues()
     {
         Load("Shake", () =>

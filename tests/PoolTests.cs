@@ -60,6 +60,10 @@ public class PoolTests : EngineTest
         PoolingController untagged = Make("Untagged", null, null, typeof(PoolingController)).GetComponent<PoolingController>();
         untagged.ItemPrefab = bullet.GetComponent<PoolItem>();
         Assert.Equal(10, Output(untagged.BuildPoolInEditor).Split("Error: There is no tag for this PoolingController").Length - 1);
+        // Once tagged, it builds over the empty slots.
+        untagged.gameObject.tag = "Bullets";
+        untagged.BuildPoolInEditor();
+        Assert.Equal(10, untagged.transform.children.Count);
 
         Object.DestroyImmediate(GameObject.Find("PoolManager"));
         Assert.Null(PoolManager.Get());

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -33,6 +34,12 @@ public class SpotlightTests : EngineTest
         Assert.True(rotations.Count > 100);
         Assert.Equal(Quaternion.Euler(10, 0, 0).ToString(), still.transform.rotation.ToString());
         Assert.Equal((Color.white, 0.5f), (stillLight.color, stillLight.intensity));
+
+        // A spotlight that is destroyed leaves the music's events.
+        SpotlightController spotlight = spot.GetComponent<SpotlightController>();
+        Object.Destroy(spot.gameObject);
+        Engine.Frame();
+        Assert.DoesNotContain(spotlight, Listeners("OnLightBlink").Concat(Listeners("OnLightMove")).Concat(Listeners("OnMusicChanged")));
     }
 
     [Fact]
@@ -58,9 +65,10 @@ public class SpotlightTests : EngineTest
         LoadConcert();
         GameObject.Find("Main Camera").transform.rotation = Quaternion.Euler(40, 0, 0);
         Transform billboard = Make("Billboard", null, null, typeof(OrientationController)).transform;
+        billboard.rotation = Quaternion.Euler(0, 30, 0);
 
-        // As written: Euler(the camera rotation's x, its own y, its own y), every frame.
+        // The camera's pitch, the billboard's own yaw and roll, every frame.
         Engine.Run(0.04f);
-        Assert.Equal(Quaternion.Euler(Quaternion.Euler(40, 0, 0).x, 0, 0).ToString(), billboard.rotation.ToString());
+        Assert.Equal(Quaternion.Euler(40, 30, 0).ToString(), billboard.rotation.ToString());
     }
 }

@@ -181,6 +181,8 @@ namespace UnityEngine
 
         // Calls the method after time seconds of scaled time.
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Engine.scaledTime + time));
+
+        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
     }
 
     public class Transform : Component

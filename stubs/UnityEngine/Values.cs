@@ -44,6 +44,14 @@ namespace UnityEngine
         // Degrees, applied about z, then x, then y, as in Unity.
         public static Quaternion Euler(float x, float y, float z) => Axis(0, 1, 0, y) * Axis(1, 0, 0, x) * Axis(0, 0, 1, z);
 
+        // Degrees about x, y and z, such that Euler(eulerAngles) gives this rotation back.
+        public Vector3 eulerAngles => new Vector3(
+            Degrees(Math.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1))),
+            Degrees(Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y))),
+            Degrees(Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z))));
+
+        private static float Degrees(double radians) => (float)(radians * 180 / Math.PI);
+
         private static Quaternion Axis(float ax, float ay, float az, float degrees)
         {
             double half = degrees * Math.PI / 360;
