@@ -47,7 +47,7 @@ public class MetalheadController : MonoBehaviour
 		behaviors.Add(Behavior.Neutral, new MusicController.BehaveAction(NeutralBehavior));
 		behaviors.Add(Behavior.Pogo, new MusicController.BehaveAction(PogoBehaviour));
 		SetBehavior(startingBehavior);
-		int randomInt = Mathf.RoundToInt(Random.Range(0, 2));
+		int randomInt = Random.Range(0, 2);
 		if (randomInt == 0) {
 			neverBounce = false;
 		} else {
@@ -114,7 +114,7 @@ public class MetalheadController : MonoBehaviour
 		behaviorAction = behaviors[behavior];
 		switch (behavior) {
 		case Behavior.Neutral:
-			int randInt = Mathf.RoundToInt(Random.Range(0, 2));
+			int randInt = Random.Range(0, 2);
 			if (randInt == 0)
 			{
 				isBouncing = false;

@@ -14,11 +14,11 @@ public class MetalheadRenderer : MonoBehaviour {
 	void Start () {
 		// The integer overload excludes the upper bound, so the index stays in 0..Length-1; an
 		// empty array throws here.
-		transform.Find("Body/Head").GetComponent<SpriteRenderer>().sprite = heads[Mathf.RoundToInt(Random.RandomRange(0, heads.Length))];
-		transform.Find("Body").GetComponent<SpriteRenderer>().sprite = body[Mathf.RoundToInt(Random.RandomRange(0, body.Length))];
-		transform.Find("Foot").GetComponent<SpriteRenderer>().sprite = foot[Mathf.RoundToInt(Random.RandomRange(0, foot.Length))];
-		transform.Find("Body/Arms/Arm_left").GetComponent<SpriteRenderer>().sprite = armL[Mathf.RoundToInt(Random.RandomRange(0, armL.Length))];
-		transform.Find("Body/Arms/Arm_right").GetComponent<SpriteRenderer>().sprite = armR[Mathf.RoundToInt(Random.RandomRange(0, armR.Length))];
+		transform.Find("Body/Head").GetComponent<SpriteRenderer>().sprite = heads[Random.RandomRange(0, heads.Length)];
+		transform.Find("Body").GetComponent<SpriteRenderer>().sprite = body[Random.RandomRange(0, body.Length)];
+		transform.Find("Foot").GetComponent<SpriteRenderer>().sprite = foot[Random.RandomRange(0, foot.Length)];
+		transform.Find("Body/Arms/Arm_left").GetComponent<SpriteRenderer>().sprite = armL[Random.RandomRange(0, armL.Length)];
+		transform.Find("Body/Arms/Arm_right").GetComponent<SpriteRenderer>().sprite = armR[Random.RandomRange(0, armR.Length)];
 		// Runs after the sprites are assigned, so the shadow settings reach every child renderer,
 		// including those just set.
 		Renderer[]	tmp = gameObject.GetComponentsInChildren<Renderer>();

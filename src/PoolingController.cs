@@ -108,7 +108,7 @@ public class PoolingController : MonoBehaviour
                 if (this.gameObject.tag != "Untagged")
                 {
                     // instantiate item
-                    PoolItem item = (PoolItem)Instantiate(ItemPrefab, transform);
+                    PoolItem item = Instantiate(ItemPrefab, transform);
 
                     // setup item
                     item.Initialize(i);
@@ -168,7 +168,7 @@ public class PoolingController : MonoBehaviour
         // to the slot index.
         if (!item)
         {
-            item = (PoolItem)Instantiate(ItemPrefab, transform);
+            item = Instantiate(ItemPrefab, transform);
             item.Initialize(index);
             item.SetActive(false);
 

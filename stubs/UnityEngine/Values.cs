@@ -108,8 +108,6 @@ namespace UnityEngine
         public static float Clamp01(float value) => value < 0 ? 0 : value > 1 ? 1 : value;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Max(float a, float b) => a > b ? a : b;
-        // Half rounds to even, as Math.Round does.
-        public static int RoundToInt(float f) => (int)Math.Round(f);
     }
 
     public static class Random
