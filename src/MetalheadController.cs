@@ -47,8 +47,7 @@ public class MetalheadController : MonoBehaviour
 		behaviors.Add(Behavior.Neutral, new MusicController.BehaveAction(NeutralBehavior));
 		behaviors.Add(Behavior.Pogo, new MusicController.BehaveAction(PogoBehaviour));
 		SetBehavior(startingBehavior);
-		int randomInt = Random.Range(0, 2);
-		if (randomInt == 0) {
+		if (Random.Range(0, 2) == 0) {
 			neverBounce = false;
 		} else {
 			neverBounce = true;
@@ -114,8 +113,7 @@ public class MetalheadController : MonoBehaviour
 		behaviorAction = behaviors[behavior];
 		switch (behavior) {
 		case Behavior.Neutral:
-			int randInt = Random.Range(0, 2);
-			if (randInt == 0)
+			if (Random.Range(0, 2) == 0)
 			{
 				isBouncing = false;
 			}

@@ -21,8 +21,7 @@ public class MetalheadRenderer : MonoBehaviour {
 		transform.Find("Body/Arms/Arm_right").GetComponent<SpriteRenderer>().sprite = armR[Random.RandomRange(0, armR.Length)];
 		// Runs after the sprites are assigned, so the shadow settings reach every child renderer,
 		// including those just set.
-		Renderer[]	tmp = gameObject.GetComponentsInChildren<Renderer>();
-		foreach (Renderer child in tmp) {
+		foreach (Renderer child in gameObject.GetComponentsInChildren<Renderer>()) {
 			child.receiveShadows = recieveShadow;
 			child.shadowCastingMode = castShadow ? UnityEngine.Rendering.ShadowCastingMode.On : UnityEngine.Rendering.ShadowCastingMode.Off;
 		}

@@ -160,7 +160,6 @@ public class MusicController : MonoBehaviour
 			nextLightMove = musicDesc.GetLightDelay();
 			nextLightBlink = musicDesc.GetLightDelay();
 			// Play
-			AudioClip audio = musicDesc.GetMusic();
 			soundManager.PlaySound("music", musicDesc.GetMusic(), true, musicDesc.GetLoopable());
 		}
 		if (OnMusicChanged != null)

@@ -83,8 +83,7 @@ public class MusicDesc : MonoBehaviour
 	public AudioClip GetMusic()
 	{
 		// The integer Range excludes the upper bound, so any clip can be picked.
-		AudioClip music = this.music[UnityEngine.Random.Range(0, this.music.Length)];
-		return music;
+		return this.music[UnityEngine.Random.Range(0, this.music.Length)];
 	}
 
 	// --------------------------------------

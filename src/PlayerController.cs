@@ -38,8 +38,7 @@ public class PlayerController : MonoBehaviour
 	{
 		characterController = GetComponent<CharacterController>();
 		//renderers
-		Renderer[]	tmp = gameObject.GetComponentsInChildren<Renderer>();
-		foreach (Renderer child in tmp) {
+		foreach (Renderer child in gameObject.GetComponentsInChildren<Renderer>()) {
 			child.receiveShadows = true;
 			child.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On;
 		}
@@ -48,7 +47,7 @@ public class PlayerController : MonoBehaviour
 		GameObject	uiroot = GameObject.FindGameObjectWithTag("UIRoot");
 		if (uiroot)
 		{
-			hud = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<HUD>();
+			hud = uiroot.GetComponent<HUD>();
 		}
 		else
 		{
@@ -60,7 +59,7 @@ public class PlayerController : MonoBehaviour
 		GameObject	gameController = GameObject.Find("GameController");
 		if (gameController)
 		{
-			this.gameController = GameObject.Find("GameController").GetComponent<GameController>();
+			this.gameController = gameController.GetComponent<GameController>();
 		}
 		else
 		{
