@@ -26,7 +26,7 @@ public class MetalheadSpawner : MonoBehaviour {
 			Vector2 circle = UnityEngine.Random.insideUnitCircle;
 			// Spawns inside an ellipse around the spawner at height 1. For example, circle (0.5,
 			// -0.2) with factors 40 and 5 gives an offset of (20, -1).
-			GameObject metaL = Instantiate(metalHead, new Vector3(this.transform.position.x+circle.x*xFactor, 1, this.transform.position.z + circle.y*zFactor), Quaternion.Euler(0,0,0));
+			GameObject metaL = Instantiate(metalHead, new Vector3(this.transform.position.x+circle.x*xFactor, 1, this.transform.position.z + circle.y*zFactor), Quaternion.identity);
 			// Each metalhead is bound to this spawner's box as its ground area.
 			metaL.GetComponent<MetalheadController>().SetGroundArea(GetComponent<BoxCollider>());
 			metaL.transform.parent = parent;
