@@ -30,7 +30,7 @@ public class PlayerController : MonoBehaviour
 	private float lastMultiplier;
 	private HUD hud;
 	private bool isDead = false;
-	private bool firstTimeLostBeer = true;
+	private bool hasBeer = true;
 
 	// --------------------------------------
 	// Use this for initialization
@@ -106,21 +106,20 @@ public class PlayerController : MonoBehaviour
 		{
 			if((z > 0.0f || x != 0) && isFacingBack)//Facing Back Walking
 			{
-				// firstTimeLostBeer true means the beer is still carried, so the animation with
-				// the beer is used.
-				anim.Play(firstTimeLostBeer ? "back" : "backNoBeer");
+				// While the beer is carried, the animation with the beer is used.
+				anim.Play(hasBeer ? "back" : "backNoBeer");
 			}
 			else if((z < 0.0f  || x != 0) && !isFacingBack)// Facing Front Walking
 			{
-				anim.Play(firstTimeLostBeer ? "front" : "frontNoBeer");
+				anim.Play(hasBeer ? "front" : "frontNoBeer");
 			}
 			else if(isFacingBack)//Idle Back
 			{
-				anim.Play(firstTimeLostBeer ? "idle back" : "idle back NoBeer");			
+				anim.Play(hasBeer ? "idle back" : "idle back NoBeer");			
 			}
 			else//Idle Front
 			{
-				anim.Play(firstTimeLostBeer ? "idle front" : "idle front NoBeer");
+				anim.Play(hasBeer ? "idle front" : "idle front NoBeer");
 			}
 		}
 	}
@@ -152,7 +151,7 @@ public class PlayerController : MonoBehaviour
 	// --------------------------------------
 	public void	RefillBeer()
 	{
-		firstTimeLostBeer = true;
+		hasBeer = true;
 		beerQuantity = 100;
 		if (hud)
 		{
@@ -180,7 +179,7 @@ public class PlayerController : MonoBehaviour
 		{
 			gameController.AddPoints(1.0f, beerQuantity);
 		}
-		firstTimeLostBeer = false;
+		hasBeer = false;
 		beerQuantity = 0;
 	}
 
@@ -199,7 +198,7 @@ public class PlayerController : MonoBehaviour
 	// --------------------------------------
 	public void Reset()
 	{
-		firstTimeLostBeer = true;
+		hasBeer = true;
 		healthQuantity = 100.0f;
 		beerQuantity = 100.0f;
 		isDead = false;
@@ -234,7 +233,7 @@ public class PlayerController : MonoBehaviour
 				beerSystem.transform.localPosition = Vector3.zero;
 			}
 			// Beer only sprays while some is still held.
-			if (firstTimeLostBeer)
+			if (hasBeer)
 			{
 				beerSystem.Play();
 			}
@@ -243,9 +242,9 @@ public class PlayerController : MonoBehaviour
 			{
 				Die();
 			}
-			else if (beerQuantity <= 0.0f && firstTimeLostBeer == true)
+			else if (beerQuantity <= 0.0f && hasBeer == true)
 			{
-				this.firstTimeLostBeer = false;
+				this.hasBeer = false;
 				hud.ShowMessage(this.characterController, "I droped the beer! :'(", 3.0f);
 			}
 		}
